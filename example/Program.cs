@@ -73,9 +73,6 @@ public static class Program
         Console.WriteLine("buttons: " + string.Join(" ", Scenes.ShownButtons()));
     }
 
-    /// <summary>
-    /// The rows around the camera, a character a tile, then what the dialogs show.
-    /// </summary>
     private static void ShowGrid(GameObject grid)
     {
         var player = grid.transform.Find("player").position;

@@ -55,9 +55,6 @@ namespace UnityEngine
             return Load(path) as T;
         }
 
-        /// <summary>
-        /// The assets in the folder Resources/path, in name order.
-        /// </summary>
         public static T[] LoadAll<T>(string path) where T : Object
         {
             return Directory.GetFiles(Path.Combine(folder, path))
@@ -76,9 +73,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
-        /// <summary>
-        /// While a scene or prefab is being built, added scripts are not woken.
-        /// </summary>
+        // While a scene or prefab is being built, added scripts are not woken.
         internal static bool building;
 
         public static IEnumerable<GameObject> Scene => scene;
@@ -88,9 +83,6 @@ namespace UnityEngine
             scenes[name] = build;
         }
 
-        /// <summary>
-        /// Builds a prefab outside the scene, for Resources.Load(path).
-        /// </summary>
         public static void RegisterPrefab(string path, Func<GameObject> build)
         {
             var current = scene;
@@ -101,9 +93,6 @@ namespace UnityEngine
             scene = current;
         }
 
-        /// <summary>
-        /// Empties the scene, builds the registered one and wakes the scripts of its active objects.
-        /// </summary>
         internal static void Load(string name)
         {
             scene = new List<GameObject>();
@@ -116,9 +105,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Advances the time by one frame, starts the scripts not yet started and updates them.
-        /// </summary>
         public static void Frame()
         {
             Time.time += Time.deltaTime;
@@ -136,9 +122,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// A mouse click at world point (x, y): OnMouseDown on the active object found there.
-        /// </summary>
         public static void Click(int x, int y)
         {
             var hit = Scripts(scene).FirstOrDefault(s => Method(s, "OnMouseDown") != null

@@ -10,10 +10,6 @@ namespace UnityEngine
     {
         public virtual string name { get; set; }
 
-        /// <summary>
-        /// Clones a game object with its children and components, puts it in the scene at
-        /// position and wakes its active scripts.
-        /// </summary>
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             var copy = ((GameObject)original).Clone();
