@@ -61,7 +61,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type type)
+        private Component AddComponent(Type type)
         {
             var component = Attach((Component)Activator.CreateInstance(type));
             if (component is MonoBehaviour script && !Engine.building && activeInHierarchy)
