@@ -413,7 +413,7 @@ public class GroundGrid : MonoBehaviour
 				UpdatePlayerPos ();
 				for (int i = 0; i < CLOUDS; i++) { 
 						Transform cloudtrans = clouds [i];
-						Vector2 cloudpos = cloudtrans.position;
+						Vector3 cloudpos = cloudtrans.position;
 						cloudpos.x += (0.1f + i * 0.05f) * Time.deltaTime;
 						// Clouds wrap back to x=-2 past 7*2+3 = 17, just right of the 14-column
 						// grid.

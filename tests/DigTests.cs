@@ -126,6 +126,7 @@ public class DigTests
         Assert.False(Tile(11, 124).hasStone());
         Assert.Equal(new Vector3(8, 128, -2), grid.player.position);
         Assert.InRange(GameObject.Find("cloud6").transform.position.y, 129, 132);
+        Assert.Equal(16, GameObject.Find("cloud6").transform.position.z);
         Assert.True(Shown("chesticon0") && Shown("chesticon2"));
         Assert.False(Shown("prizecanvas") || Shown("gameend"));
         Assert.Equal(0.5f, grid.transform.Find("music").GetComponent<AudioSource>().volume);
