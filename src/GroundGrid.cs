@@ -139,7 +139,7 @@ public class GroundGrid : MonoBehaviour
 				float cloudgap = 2;
 				Debug.Log ("cloudgap " + cloudgap);
 				for (int i = 0; i < CLOUDS; i++) {
-						Transform childTransform = cloudgroup.Find ("cloud" + i).GetComponent<Transform> ();
+						Transform childTransform = cloudgroup.Find ("cloud" + i);
 						clouds [i] = childTransform;
 						float rndx = -2 + (i * cloudgap) + Random.Range (-0.7f, 0.7f);
 						// Clouds sit above the top row, spaced 2 apart in x and pushed back in z
@@ -150,11 +150,10 @@ public class GroundGrid : MonoBehaviour
 		
 				gameEnd.gameObject.SetActive (false);
 		
-				chestIcons = new Transform[3];
+				chestIcons = new Transform[CHESTS_TO_BE_FOUND];
 				Transform chestcontainer = GameObject.Find ("chesticons").transform;
-				for (int i = 0; i < 3; i++) {
-						Transform childTransform = chestcontainer.Find ("chesticon" + i).GetComponent<Transform> ();
-						chestIcons [i] = childTransform;
+				for (int i = 0; i < CHESTS_TO_BE_FOUND; i++) {
+						chestIcons [i] = chestcontainer.Find ("chesticon" + i);
 				}
 
 				// Stone placement indexes tiles[row, col]; tiles must already exist, which Awake
@@ -353,7 +352,7 @@ public class GroundGrid : MonoBehaviour
 
 		public void ChestDialogClosing ()
 		{
-				if (chestsFoundTotal >= 3) {
+				if (chestsFoundTotal >= CHESTS_TO_BE_FOUND) {
 						gameEnd.SetEndResult (totalMoneyWon, resets);
 						gameEnd.gameObject.SetActive (true);
 				}
@@ -520,8 +519,7 @@ public class GroundGrid : MonoBehaviour
 		public static float EaseInEaseOut (float val, int rate)
 		{
 				int symmetry = 1; 
-				int rateint = rate;
-				if (rateint % 2 == 0) {
+				if (rate % 2 == 0) {
 						symmetry = -1;
 				}
 				val *= 2;
@@ -574,7 +572,7 @@ public class GroundGrid : MonoBehaviour
 
 		private void updateChestIcons ()
 		{
-				for (int i = 0; i < 3; i++) {
+				for (int i = 0; i < CHESTS_TO_BE_FOUND; i++) {
 						// Icons stay visible for chests not yet found, so they disappear left to
 						// right as chests are found.
 						chestIcons [i].gameObject.SetActive (i >= chestsFoundTotal);
@@ -620,12 +618,10 @@ public class GroundGrid : MonoBehaviour
 								if (tiles [playerY, col].diggedOut) {//if tile on the row is already digged out > simply move there
 										MovePlayerTo (playerY, col, playerX - col);//third value is the multiplier for run time
 								} else { //find next digged out tile on the left
-										bool shouldBreak = true;
 										// Stops at the latest at playerX, which is always dug
 										// since the player stands there.
-										while (shouldBreak) {
+										while (true) {
 												if (tiles [playerY, col].diggedOut) {
-														shouldBreak = false;
 														break;
 												} else {
 														col += 1;
@@ -641,10 +637,8 @@ public class GroundGrid : MonoBehaviour
 								if (tiles [playerY, col].diggedOut) {
 										MovePlayerTo (playerY, col, col - playerX);
 								} else {
-										bool shouldBreak = true;
-										while (shouldBreak) {
+										while (true) {
 												if (tiles [playerY, col].diggedOut) {
-														shouldBreak = false;
 														break;
 												} else {
 														col -= 1;
