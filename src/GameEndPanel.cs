@@ -49,8 +49,7 @@ public class GameEndPanel : MonoBehaviour
 		/// </summary>
 		public void RetryDigging ()
 		{
-				GroundGrid cs = GameObject.Find ("grid").GetComponent<GroundGrid> ();
-				cs.ResetDig ();
+				GameObject.Find ("grid").GetComponent<GroundGrid> ().ResetDig ();
 				gameObject.SetActive (false);
 		}
 

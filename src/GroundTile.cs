@@ -65,8 +65,7 @@ public class GroundTile : MonoBehaviour
 		/// </summary>
 		public void DigOut ()
 		{
-				SpriteRenderer mySpriteRenderer = GetComponent<SpriteRenderer> ();
-				mySpriteRenderer.enabled = false;
+				GetComponent<SpriteRenderer> ().enabled = false;
 				diggedOut = true;
 		}
 }

@@ -38,8 +38,7 @@ public class MapMenu : MonoBehaviour
         var cloudsparent = transform.Find("clouds");
         for (int i = 0; i < 4; ++i)
         {
-            var cloud = cloudsparent.Find("cloud"+i).GetComponent<RectTransform>();
-            clouds[i] = cloud;
+            clouds[i] = cloudsparent.Find("cloud"+i).GetComponent<RectTransform>();
         }
 
         buyMenu = transform.Find("buymenu");

@@ -70,12 +70,10 @@ public class PrizeCanvas : MonoBehaviour
 
         if (didwin)
         {
-            var prefab = Resources.Load<Sprite>("prize" + prizeCategory);
-            prizeImage.sprite = prefab;
+            prizeImage.sprite = Resources.Load<Sprite>("prize" + prizeCategory);
         } else
         {
-            var prefab = Resources.Load<Sprite>("loose" + prizeCategory);
-            prizeImage.sprite = prefab;
+            prizeImage.sprite = Resources.Load<Sprite>("loose" + prizeCategory);
         }
 
         prizeImage.gameObject.SetActive(false);
@@ -106,11 +104,11 @@ public class PrizeCanvas : MonoBehaviour
         float animx2 = (animx > 1f) ? 1f : animx;
 
         // Tilt starts only after the first 20% and eases over the remaining 80%, up to 15 degrees.
-        float zr = (animx2 < 0.2f) ? 0f : GroundGrid.EaseInEaseOut((animx2-0.2f) / 0.8f, 2) * 15f;
-        float xr = 120f + 40f * GroundGrid.EaseInEaseOut((animx2), 2);
-        float yr = 0f;
+        float rotateX = (animx2 < 0.2f) ? 0f : GroundGrid.EaseInEaseOut((animx2-0.2f) / 0.8f, 2) * 15f;
+        float rotateY = 120f + 40f * GroundGrid.EaseInEaseOut((animx2), 2);
+        float rotateZ = 0f;
 
-        Vector3 eulerAngles = new Vector3(zr, xr, yr);
+        Vector3 eulerAngles = new Vector3(rotateX, rotateY, rotateZ);
 
         float scaleX = 120f + 30f * GroundGrid.EaseInEaseOut(animx2, 2);
 
